@@ -150,7 +150,7 @@ namespace CPM100_Net
             if (!File.Exists(fileName)) return EDS_ERROR;
 
             // The file's INI sections, each a table of its keys; names and keys have no case.
-            var sections = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
+            Dictionary<string, Dictionary<string, string>> sections = new Dictionary<string, Dictionary<string, string>>(StringComparer.OrdinalIgnoreCase);
             Dictionary<string, string> keys = null;
             foreach (string line in File.ReadAllLines(fileName))
             {
