@@ -171,9 +171,9 @@ namespace Listen_Mode
         private void Btn_AddNode_Click(object sender, System.EventArgs e)
         {
             uint[] ObIndex = new uint[8];
-            ushort TxID, RxID;
+            ushort CobID, PdoIndex;
             byte NumMap;
-            ushort TxDataTime;
+            ushort MapIndex;
 
             ret = CPM100.CPM100_AddNode(BOARD, NODE, 2, DelayTime, 200, BlockMode);
             if (ret != 0)
@@ -194,45 +194,45 @@ namespace Listen_Mode
                 // The emergency COB-ID is 0x80 + node, so node 5 uses 0x85.
                 CPM100.CPM100_SetEMCY_List(BOARD, NODE, (ushort) (128 + NODE), BlockMode);
 
-                for (RxID = 0; RxID < 4; RxID++)
+                for (PdoIndex = 0; PdoIndex < 4; PdoIndex++)
                 {
                     // The COB-ID is 0x200 + node + 0x100 per PDO, giving 0x200, 0x300, 0x400 and
-                    // 0x500 plus the node. Node 5 with RxID 2 gives 0x405.
-                    TxID = (ushort)(512 + NODE + 256 * RxID);
-                    if (RxID == 0)
+                    // 0x500 plus the node. Node 5 with PdoIndex 2 gives 0x405.
+                    CobID = (ushort)(512 + NODE + 256 * PdoIndex);
+                    if (PdoIndex == 0)
                         NumMap = 8;
                     else
                         NumMap = 4;
-                    for (TxDataTime = 0; TxDataTime < NumMap; TxDataTime++)
+                    for (MapIndex = 0; MapIndex < NumMap; MapIndex++)
                     {
-                        if (RxID == 0)
-                            ObIndex[TxDataTime] = (uint)(0x62000108 + 0x100 * TxDataTime);
+                        if (PdoIndex == 0)
+                            ObIndex[MapIndex] = (uint)(0x62000108 + 0x100 * MapIndex);
                         else
-                            ObIndex[TxDataTime] = (uint)(0x64110110 + 0x100 * (TxDataTime + (RxID - 1) * NumMap));
+                            ObIndex[MapIndex] = (uint)(0x64110110 + 0x100 * (MapIndex + (PdoIndex - 1) * NumMap));
                     }
                     // ObIndex is reused across passes, so when NumMap is 4, entries 4 to 7 still
                     // hold the first pass's values.
-                    CPM100.CPM100_InstallPDO_List(BOARD, NODE, TxID, 0, (ushort)(RxID + 1), 255, 0, NumMap, ObIndex, BlockMode);
+                    CPM100.CPM100_InstallPDO_List(BOARD, NODE, CobID, 0, (ushort)(PdoIndex + 1), 255, 0, NumMap, ObIndex, BlockMode);
                 }
 
-                for (RxID = 0; RxID < 4; RxID++)
+                for (PdoIndex = 0; PdoIndex < 4; PdoIndex++)
                 {
                     // This uses the same layout with base 0x180, giving 0x180, 0x280, 0x380 and
                     // 0x480 plus the node, and passes direction flag 1 instead of 0.
-                    TxID = (ushort)(384 + NODE + 256 * RxID);
-                    if (RxID == 0)
+                    CobID = (ushort)(384 + NODE + 256 * PdoIndex);
+                    if (PdoIndex == 0)
                         NumMap = 8;
                     else
                         NumMap = 4;
 
-                    for (TxDataTime = 0; TxDataTime < NumMap; TxDataTime++)
+                    for (MapIndex = 0; MapIndex < NumMap; MapIndex++)
                     {
-                        if (RxID == 0)
-                            ObIndex[TxDataTime] = (uint)(0x60000108 + 0x100 * TxDataTime);
+                        if (PdoIndex == 0)
+                            ObIndex[MapIndex] = (uint)(0x60000108 + 0x100 * MapIndex);
                         else
-                            ObIndex[TxDataTime] = (uint)(0x64010110 + 0x100 * (TxDataTime + (RxID - 1) * NumMap));
+                            ObIndex[MapIndex] = (uint)(0x64010110 + 0x100 * (MapIndex + (PdoIndex - 1) * NumMap));
                     }
-                    CPM100.CPM100_InstallPDO_List(BOARD, NODE, TxID, 1, (ushort)(RxID + 1), 255, 0, NumMap, ObIndex, BlockMode);
+                    CPM100.CPM100_InstallPDO_List(BOARD, NODE, CobID, 1, (ushort)(PdoIndex + 1), 255, 0, NumMap, ObIndex, BlockMode);
                 }
             }
         }
