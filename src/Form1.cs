@@ -313,23 +313,23 @@ namespace Listen_Mode
                 List_EntryData.Items.Add(s);
             }
 
-            ushort IDN1;
-            byte[] vbuf;
+            ushort EmcyID;
+            byte[] emcyBuf;
             byte[] rxBuf;
             byte[] txBuf;
 
-            ret = CPM100.CPM100_GetEMCYID(BOARD, NODE, out IDN1, BlockMode);
+            ret = CPM100.CPM100_GetEMCYID(BOARD, NODE, out EmcyID, BlockMode);
             // An ID of 0 skips the emergency row.
-            if ((ret == 0) && (IDN1 != 0))
+            if ((ret == 0) && (EmcyID != 0))
             {
-                vbuf = new byte[8];
-                ret = CPM100.CPM100_ReadLastEMCY(BOARD, NODE, out stateCode, vbuf, BlockMode);
+                emcyBuf = new byte[8];
+                ret = CPM100.CPM100_ReadLastEMCY(BOARD, NODE, out stateCode, emcyBuf, BlockMode);
                 // Return code 15 is displayed the same as success.
                 if ((ret == 0) || (ret == 15))
                 {
-                    String s = "EMCY " + IDN1.ToString("X") + " : ";
+                    String s = "EMCY " + EmcyID.ToString("X") + " : ";
                     for (i = 0; i < 8; i++)
-                        s += vbuf[i].ToString("X2") + " ";
+                        s += emcyBuf[i].ToString("X2") + " ";
                     List_EntryData.Items.Add(s);
                 }
             }
